@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own.
+/// </summary>
+public class EscapeHintView : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+
+namespace GameExtention
+{
+    [System.Serializable]
+    public struct RecordObj
+    {
+        Transform record;
+        float z_rote;
+
+        public RecordObj(Transform _record)
+        {
+            this.record = _record;
+            this.z_rote = 0;
+        }
+
+        /// <summary>
+        /// Rotates the record by -value degrees each call. The angle only falls, so the &lt; 360
+        /// reset check never triggers and z_rote keeps growing more negative.
+        /// </summary>
+        public void Rotation(float value)
+        {
+            this.z_rote = (this.z_rote < 360) ? this.z_rote -= value : z_rote = 0;
+            this.record.localRotation = Quaternion.Euler(0, 0, this.z_rote);
+        }
+    }
+}

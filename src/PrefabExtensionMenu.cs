@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members; it declares only the type name.
+/// </summary>
+public class PrefabExtensionMenu {
+}

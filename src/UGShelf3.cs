@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Shelf with the shared base behaviour; a separate type per shelf in the scene.
+/// </summary>
+public class UGShelf3 : BaseUGShelf
+{
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Takes the target as an argument, so one instance can toggle any object.
+/// </summary>
+public class UIButtonActive : MonoBehaviour 
+{
+	public void Active(GameObject button)
+	{
+		button.SetActive(true);
+	}
+
+	public void InActive(GameObject button)
+	{
+		button.SetActive(false);
+	}
+}
