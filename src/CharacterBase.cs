@@ -1,4 +1,4 @@
-using TextPlate;
+using static TextPlate;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

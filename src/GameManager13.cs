@@ -158,8 +158,7 @@ public class GameManager13 : BaseGameManager
     private System.Collections.IEnumerator IEventStrat()
     {
         yield return null;
-        yield return StartCoroutine(this.GetStageTextSend("開始",
-                    isFlagEvent: true, isTalkComp: true));
+        yield return StartCoroutine(this.GetStageTextSend("開始"));
     }
 
     /// <summary>
@@ -187,9 +186,7 @@ public class GameManager13 : BaseGameManager
         };
 
         yield return StartCoroutine(this.GetStageTextSend(
-                data,
-                isFlagEvent: true,
-                isTalkComp: true));
+                data));
 
         this.GetTextWindow.IsUICollid = true;
         this.GetStageClear.EventStart();
@@ -275,7 +272,7 @@ public class GameManager13 : BaseGameManager
         this.itembishop.SetActive(false);
         this.GetItem.OnItemGet("item(bishop)", "ItemBishop");
         this.GetUpScreen.SelectUpScreenClose();
-        this.GetUpScreen.OnUpScreen("ItemBishop", isAllScreenClose: true);
+        this.GetUpScreen.OnUpScreen("ItemBishop", issound: true);
         this.AddToStartStageTextSend("ビショップの駒をタップ");
     }
 
@@ -408,7 +405,7 @@ public class GameManager13 : BaseGameManager
             this.teddybear.Spring.SetActive(false);
             this.GetItem.OnItemGet("item(spring)", "Spring");
             this.GetUpScreen.SelectUpScreenClose();
-            this.GetUpScreen.OnUpScreen("Spring", isAllScreenClose: true);
+            this.GetUpScreen.OnUpScreen("Spring", issound: true);
             this.AddToStartStageTextSend("テディベアのぜんまいをタップ");
         }
     }

@@ -152,8 +152,7 @@ public class GameManager14 : BaseGameManager
     private System.Collections.IEnumerator IEventStrat()
     {
         yield return null;
-        yield return StartCoroutine(this.GetStageTextSend("開始",
-                    isFlagEvent: true, isTalkComp: true));
+        yield return StartCoroutine(this.GetStageTextSend("開始"));
     }
 
     /// <summary>
@@ -178,9 +177,7 @@ public class GameManager14 : BaseGameManager
         };
 
         yield return StartCoroutine(this.GetStageTextSend(
-                data,
-                isFlagEvent: true,
-                isTalkComp: true));
+                data));
 
         this.GetTextWindow.IsUICollid = true;
         this.GetStageClear.EventStart();

@@ -1,4 +1,4 @@
-using TextData;
+using static TextData;
 using System;
 using System.Collections;
 using System.Collections.Generic;

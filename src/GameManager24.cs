@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameExtention;
 using Group;
-using TextData;
+using static TextData;
 
 /// <summary>
 /// ゲームマネージャ

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class TeddyBear : MonoBehaviour
+public class AddEventDelegate : MonoBehaviour
 {
 	/// <summary>
 	/// Delegates are kept in insertion order; AddEvent ignores null and one already in the list.
@@ -17,6 +17,11 @@ public class TeddyBear : MonoBehaviour
 		{
 			_event.Add(eventdelegate);
 		}
+	}
+
+	public void AddEvent(EventDelegate.Callback callback)
+	{
+		AddEvent(new EventDelegate(callback));
 	}
 
 	public void StartEvent()

@@ -2,6 +2,7 @@ using GameExtention;
 using System;
 using System.Linq;
 using UnityEngine;
+using AddToolBar = GameExtention.AddToolBar;
 
 public class ToolBar : MonoBehaviour
 {

@@ -503,7 +503,7 @@ public class UpScreenGroup : Singleton<UpScreenGroup>
         return false;
     }
 
-    public void SelectUpScreenClose(string upobj_name)
+    public void SelectUpScreenClose(string upobj_name = "")
     {
         if (upobj.Count == 0)
         {

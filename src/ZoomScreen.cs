@@ -48,7 +48,7 @@ public class ZoomScreen : MonoBehaviour
             var stageevent = this.body.GetComponent<StageObjEvent>();
             if(stageevent != null)
             {
-                if(stageevent.objtype == StageObjEvent.ObjType.Common)
+                if(stageevent.objtype == StageObjEvent.Type.共通オブジェクト)
                 {
                     this.iscommon = true;
                 }
