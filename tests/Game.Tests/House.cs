@@ -28,7 +28,7 @@ public static class House
     /// <summary>Objects of each room; a name holding (ズーム) sits on the room's first zoom screen.</summary>
     static readonly Dictionary<string, string[]> RoomObjects = new Dictionary<string, string[]>
     {
-        ["応接室"] = new[] { "ドア", "ズームティーカップ位置", "ティーカップオブジェ", "ティーカップオブジェ位置", "ハンカチ", "フクロウ(オブジェ)",
+        ["応接室"] = new[] { "ドア", "上のズーム", "ズームティーカップ位置", "ティーカップオブジェ", "ティーカップオブジェ位置", "ハンカチ", "フクロウ(オブジェ)",
             "フクロウ位置", "レコードオブジェ", "帽子掛け部品", "応接室のテーブル", "応接室のパーツ", "応接室のフクロウ", "応接室のフクロウ位置",
             "応接室の床下", "応接室の棚", "応接室の絵画汚れ", "応接室の鹿_重り有り", "応接室の鹿_重り無し", "柱時計の鍵", "棚_ソーサー1",
             "棚_ティーカップ", "棚_左の引き出しの取手", "棚_左の引き出しの取手(小)", "羽なし帽子", "羽なし帽子(ズーム)", "背景_絵画汚れ",
@@ -136,6 +136,18 @@ public static class House
         ["鹿の角_重り有り(アップ)"] = new[] { "角", "重り" },
     };
 
+    /// <summary>What a tap on a room object calls, as the objects' StageObjEvents hold it.</summary>
+    static readonly Dictionary<string, string> Taps = new Dictionary<string, string>
+    {
+        ["ドア"] = "OnGuestRoomDoor", ["上のズーム"] = "OnZoomGuestTop",
+    };
+
+    /// <summary>What a press on a close-up object calls, as the close-up events hold it.</summary>
+    static readonly Dictionary<string, string> Presses = new Dictionary<string, string>
+    {
+        ["アップ時計ギア閉じた"] = "OnUpWallClockBord",
+    };
+
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
     public static readonly string[] Items =
     {
@@ -168,6 +180,7 @@ public static class House
         BuildManager();
         BuildUpScreens();
         uiroot = Obj<UIRoot>("UI Root").gameObject;
+        uiroot.transform.position = new Vector3(-1000, 0, 0);
         BuildTextWindow();
         BuildUI();
         BuildStageClear();
@@ -190,6 +203,7 @@ public static class House
             Engine.Set(group, "background", Obj<SpriteRenderer>("背景", group.gameObject));
             var zooms = Zooms.TryGetValue(room, out var names) ? names : new string[0];
             var zoombody = Obj("ズーム", group.gameObject);
+            zoombody.transform.localPosition = new Vector3(0, 10, -6);
             foreach (var z in zooms) Obj(z, zoombody, false);
             foreach (var name in RoomObjects[room])
                 StageObject(name, name.Contains("(ズーム)") ? zoombody.transform.GetChild(0).gameObject : group.gameObject);
@@ -199,8 +213,10 @@ public static class House
     public static GameObject StageObject(string name, GameObject parent)
     {
         var go = Obj(name, parent);
+        go.transform.localPosition = new Vector3(parent.transform.childCount * 2, 0, 0);
         go.layer = TapLayer;
-        go.AddComponent<StageObjEvent>();
+        var tap = go.AddComponent<StageObjEvent>();
+        if (Taps.TryGetValue(name, out var method)) tap.upevent.Add(Call(manager, method));
         go.AddComponent<SpriteRenderer>();
         AddTweens(go);
         AddChildren(go, false);
@@ -242,7 +258,10 @@ public static class House
         var effect = Obj<BackGroundEffect>("BackGroundEffect", gm);
         Engine.Set(effect, "haze", new List<Transform> { Obj("Haze1", effect.gameObject).transform, Obj("Haze2", effect.gameObject).transform });
         var zoom = Obj<ZoomScreen>("ZoomScreen", gm);
-        Engine.Set(zoom, "zoombgcoll", Obj<BoxCollider2D>("ZoomBgColl", zoom.gameObject, false));
+        var zoomcoll = Obj<BoxCollider2D>("ZoomBgColl", zoom.gameObject, false);
+        zoomcoll.size = new Vector2(10000, 10000);
+        zoomcoll.transform.localPosition = new Vector3(0, 0, -5);
+        Engine.Set(zoom, "zoombgcoll", zoomcoll);
         Engine.Set(zoom, "zoombodys", roomsroot.transform.Cast<Transform>().Select(t => t.Find("ズーム")).Where(t => t != null).ToList());
         var camera3d = Obj<GameExtention.Camera3D>("Camera3D", gm);
         Obj<tk2dCamera>("tk2dCamera", camera3d.gameObject).gameObject.AddComponent<Camera>();
@@ -251,6 +270,7 @@ public static class House
     static void BuildUpScreens()
     {
         var group = Obj<UpScreenGroup>("UpScreenGroup");
+        group.transform.position = new Vector3(-2000, 0, 0);
         Obj<BoxCollider2D>("UpScreenBg", group.gameObject).tag = "UpScreenBg";
         var events = new List<UpScreenGroup.UpObjEvent>();
         foreach (var screen in UpScreens.Keys.Concat(OtherScreens))
@@ -261,6 +281,12 @@ public static class House
             if (UpScreens.TryGetValue(screen, out var objects))
                 foreach (var name in objects) UpObject(name, prefab);
             events.Add(new UpScreenGroup.UpObjEvent { prefabs = prefab });
+        }
+        foreach (var press in Presses)
+        {
+            var e = new UpScreenGroup.UpObjEvent.Event { objname = press.Key };
+            e.addevent.Add(Call(manager, press.Value));
+            events[0].upevent.Add(e);
         }
         Engine.Set(group, "upobjevent", events);
     }
@@ -275,15 +301,6 @@ public static class House
         if (name.StartsWith("屋上庭園の箱パネル")) Label("数字", go, "1");
         AddChildren(go, true);
         return go;
-    }
-
-    /// <summary>Wires a close-up object's press to the stage manager's method, as the close-up events hold it.</summary>
-    public static void OnUpPress(string objname, string method, params object[] args)
-    {
-        var group = UnityEngine.Object.FindObjectOfType<UpScreenGroup>();
-        var e = new UpScreenGroup.UpObjEvent.Event { objname = objname };
-        e.addevent.Add(Call(manager, method, args));
-        group.GetUpObjEvent[0].upevent.Add(e);
     }
 
     static void BuildTextWindow()
