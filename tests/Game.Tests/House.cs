@@ -28,7 +28,7 @@ public static class House
     /// <summary>Objects of each room; a name holding (ズーム) sits on the room's first zoom screen.</summary>
     static readonly Dictionary<string, string[]> RoomObjects = new Dictionary<string, string[]>
     {
-        ["応接室"] = new[] { "ドア", "上のズーム", "ズームティーカップ位置", "ティーカップオブジェ", "ティーカップオブジェ位置", "ハンカチ", "フクロウ(オブジェ)",
+        ["応接室"] = new[] { "ドア", "上のズーム", "左の引き出し", "左の引き出し(開)", "右の引き出し", "右の引き出し(開)", "ズームティーカップ位置", "ティーカップオブジェ", "ティーカップオブジェ位置", "ハンカチ", "フクロウ(オブジェ)",
             "フクロウ位置", "レコードオブジェ", "帽子掛け部品", "応接室のテーブル", "応接室のパーツ", "応接室のフクロウ", "応接室のフクロウ位置",
             "応接室の床下", "応接室の棚", "応接室の絵画汚れ", "応接室の鹿_重り有り", "応接室の鹿_重り無し", "柱時計の鍵", "棚_ソーサー1",
             "棚_ティーカップ", "棚_左の引き出しの取手", "棚_左の引き出しの取手(小)", "羽なし帽子", "羽なし帽子(ズーム)", "背景_絵画汚れ",
@@ -148,6 +148,13 @@ public static class House
         ["アップ時計ギア閉じた"] = "OnUpWallClockBord",
     };
 
+    /// <summary>Objects that their scene holds hidden until a stage's code shows them.</summary>
+    static readonly HashSet<string> StartHidden = new HashSet<string>
+    {
+        "アップテディベアゼンマイ", "St2以降のレコード", "応接室の絵画汚れ", "St13以降コインケース本体(アップ)", "オルゴールのゼンマイ(アップ)",
+        "ビリヤードのボール4個(アップ)", "アップ柱時計レコード", "アイテム(ゼンマイ1)", "重り",
+    };
+
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
     public static readonly string[] Items =
     {
@@ -236,7 +243,7 @@ public static class House
         if (!Children.TryGetValue(go.name, out var names)) return;
         foreach (var n in names)
         {
-            var child = Obj(n, go);
+            var child = Obj(n, go, !StartHidden.Contains(n));
             if (up) { child.AddComponent<UI2DSprite>(); child.AddComponent<UIEventTrigger>(); }
             else child.AddComponent<SpriteRenderer>();
         }
@@ -293,7 +300,7 @@ public static class House
 
     public static GameObject UpObject(string name, GameObject parent)
     {
-        var go = Obj(name, parent);
+        var go = Obj(name, parent, !StartHidden.Contains(name));
         go.AddComponent<UI2DSprite>();
         go.AddComponent<UIEventTrigger>();
         go.AddComponent<BoxCollider2D>();

@@ -24,6 +24,53 @@ public abstract class StageTest : GameTest
         RunUntil(() => Text.IsActive && Text.TextLabel.Length > 0, what: "the opening text");
     }
 
+    /// <summary>Calls the stage manager's method by name, as a scene's EventDelegate does.</summary>
+    protected void Do(string method, params object[] args) => Make.Call(Manager, method, args).Execute();
+
+    protected static GameObject Stage(string name) => StageGroup.GetStageObject(name);
+    protected static GameObject Up(string name) => UpScreenGroup.GetUpObject(name);
+
+    protected static System.Collections.Generic.IEnumerable<ItemBox> Boxes =>
+        Engine.Objects.Select(g => g.GetComponent<ItemBox>()).Where(b => b != null);
+
+    protected static bool Has(string item) => Boxes.Any(b => b.IsItem && b.ItemName == item);
+
+    /// <summary>A tap on the box holding the item, which selects it.</summary>
+    protected static void Select(string item)
+    {
+        var box = Boxes.First(b => b.IsItem && b.ItemName == item);
+        if (!box.IsActiveFrame) box.OnItem();
+        Assert.True(Session.GetBoolean(item));
+    }
+
+    /// <summary>Closes the close-ups on screen with their close button, one level a tap.</summary>
+    protected void CloseUps()
+    {
+        for (int i = 0; i < 5 && UpScreenGroup.Instance.IsUp; i++)
+        {
+            Text.UpClose();
+            Engine.Step(2);
+        }
+        Assert.False(UpScreenGroup.Instance.IsUp);
+    }
+
+    /// <summary>The stage's closing texts, one a text, then its applause line and the clear screen.</summary>
+    protected void Clears(int stage, params string[] closing)
+    {
+        foreach (var text in closing) Assert.Equal(text, string.Join("|", ReadAll()));
+        Assert.Equal("おめでとう！ステージ" + stage + "クリアだよ。", string.Join("|", ReadAll()));
+        AssertCleared(stage);
+    }
+
+    /// <summary>Waits for the clear screen, then checks the unlock and the clear log on the server.</summary>
+    protected void AssertCleared(int stage)
+    {
+        RunUntil(() => StageClear.Instance.IsActive, what: "the clear screen");
+        Assert.Equal(1, PlayerPrefs.GetInt("ステージ" + (stage + 1) + "_解放"));
+        Assert.Equal(1, PlayerPrefs.GetInt("ステージ" + stage + "_クリア"));
+        Assert.NotNull(Server.WaitFor(r => r.Form.TryGetValue("clearstage", out var n) && n == stage.ToString()));
+    }
+
     /// <summary>The text on screen, once typed out and waiting for a tap.</summary>
     protected string Shown()
     {
