@@ -97,11 +97,12 @@ public static class MyExtention
 	}
 
 	/// <summary>
-	/// True when both lists hold the same items in the same order.
+	/// True when the lists hold the same items, position by position, at every position that both
+	/// have; e.g. an owl's five step counts {4, 0, 1, 0, 0} equal the three answers {4, 0, 1}.
 	/// </summary>
 	public static bool ListEqual<T>(this List<T> a, List<T> b)
 	{
-		return a.Count == b.Count && a.SequenceEqual(b);
+		return a.Zip(b, (x, y) => EqualityComparer<T>.Default.Equals(x, y)).All(same => same);
 	}
 
 	public static void Swap<T>(this List<T> list, int i, int j)

@@ -28,7 +28,7 @@ public static class House
     /// <summary>Objects of each room; a name holding (ズーム) sits on the room's first zoom screen.</summary>
     static readonly Dictionary<string, string[]> RoomObjects = new Dictionary<string, string[]>
     {
-        ["応接室"] = new[] { "ドア", "上のズーム", "左の引き出し", "左の引き出し(開)", "右の引き出し", "右の引き出し(開)", "ズームティーカップ位置", "ティーカップオブジェ", "ティーカップオブジェ位置", "ハンカチ", "フクロウ(オブジェ)",
+        ["応接室"] = new[] { "ドア", "上のズーム", "左の引き出し", "左の引き出し(開)", "右の引き出し", "右の引き出し(開)", "棚のガラス戸", "棚のガラス戸(開)", "カーペット", "めくれたカーペット", "床下収納(開)", "ズームティーカップ位置", "ティーカップオブジェ", "ティーカップオブジェ位置", "ハンカチ", "フクロウ(オブジェ)",
             "フクロウ位置", "レコードオブジェ", "帽子掛け部品", "応接室のテーブル", "応接室のパーツ", "応接室のフクロウ", "応接室のフクロウ位置",
             "応接室の床下", "応接室の棚", "応接室の絵画汚れ", "応接室の鹿_重り有り", "応接室の鹿_重り無し", "柱時計の鍵", "棚_ソーサー1",
             "棚_ティーカップ", "棚_左の引き出しの取手", "棚_左の引き出しの取手(小)", "羽なし帽子", "羽なし帽子(ズーム)", "背景_絵画汚れ",
@@ -136,10 +136,11 @@ public static class House
         ["鹿の角_重り有り(アップ)"] = new[] { "角", "重り" },
     };
 
-    /// <summary>What a tap on a room object calls, as the objects' StageObjEvents hold it.</summary>
-    static readonly Dictionary<string, string> Taps = new Dictionary<string, string>
+    /// <summary>What a tap (up) or a drag (move, and moved when it ends) on a room object calls, as its StageObjEvent holds it.</summary>
+    static readonly (string obj, string list, string method)[] Taps =
     {
-        ["ドア"] = "OnGuestRoomDoor", ["上のズーム"] = "OnZoomGuestTop",
+        ("ドア", "upevent", "OnGuestRoomDoor"), ("上のズーム", "upevent", "OnZoomGuestTop"),
+        ("応接室の絵画汚れ", "moveevent", "St5_OnDirtDragStart"), ("応接室の絵画汚れ", "movedevent", "St5_OnDirtDragEnd"),
     };
 
     /// <summary>What a press on a close-up object calls, as the close-up events hold it.</summary>
@@ -152,7 +153,7 @@ public static class House
     static readonly HashSet<string> StartHidden = new HashSet<string>
     {
         "アップテディベアゼンマイ", "St2以降のレコード", "応接室の絵画汚れ", "St13以降コインケース本体(アップ)", "オルゴールのゼンマイ(アップ)",
-        "ビリヤードのボール4個(アップ)", "アップ柱時計レコード", "アイテム(ゼンマイ1)", "重り",
+        "ビリヤードのボール4個(アップ)", "アップ柱時計レコード", "アイテム(ゼンマイ1)", "重り", "アップフクロウ口",
     };
 
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
@@ -223,7 +224,8 @@ public static class House
         go.transform.localPosition = new Vector3(parent.transform.childCount * 2, 0, 0);
         go.layer = TapLayer;
         var tap = go.AddComponent<StageObjEvent>();
-        if (Taps.TryGetValue(name, out var method)) tap.upevent.Add(Call(manager, method));
+        foreach (var (_, list, method) in Taps.Where(t => t.obj == name))
+            ((List<EventDelegate>)typeof(StageObjEvent).GetField(list).GetValue(tap)).Add(Call(manager, method));
         go.AddComponent<SpriteRenderer>();
         AddTweens(go);
         AddChildren(go, false);

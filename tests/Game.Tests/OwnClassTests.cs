@@ -40,13 +40,15 @@ public class OwnClassTests : GameTest
     }
 
     [Fact]
-    public void ListEqualNeedsTheSameItemsInTheSameOrder()
+    public void ListEqualComparesPositionByPositionWhereBothListsHaveItems()
     {
-        var answer = new List<int> { 4, 3, 11 };
-        Assert.True(new List<int> { 4, 3, 11 }.ListEqual(answer));
-        Assert.False(new List<int> { 3, 4, 11 }.ListEqual(answer));
-        Assert.False(new List<int> { 4, 3 }.ListEqual(answer));
-        Assert.False(MyExtention.ListEqual(new List<string> { "右", "左" }, new List<string> { "右", "左", "左" }));
+        var answer = new List<int> { 4, 0, 1 };
+        Assert.True(new List<int> { 4, 0, 1 }.ListEqual(answer));
+        Assert.False(new List<int> { 0, 4, 1 }.ListEqual(answer));
+        // An owl's five step counts, of which three owls move, against its three answers.
+        Assert.True(new List<int> { 4, 0, 1, 0, 0 }.ListEqual(answer));
+        Assert.False(new List<int> { -1 }.ListEqual(new List<int> { 7, 2 }));
+        Assert.False(MyExtention.ListEqual(new List<string> { "8", "0", "1" }, new List<string> { "8", "0", "0" }));
     }
 
     [Fact]

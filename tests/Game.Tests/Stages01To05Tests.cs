@@ -137,4 +137,104 @@ public class Stages01To05Tests : StageTest
         Assert.True(Has("item(silver_key)"));
         Clears(3, "銀色の鍵を見つけた。");
     }
+
+    [Fact]
+    public void Stage04TheSilverKeyOpensTheShelfAndTheCupsCodeOpensTheBoxToTheMagnet()
+    {
+        Enter(4);
+        ReadAll();
+        var door = Stage("棚のガラス戸");
+        var opened = Stage("棚のガラス戸(開)");
+        opened.SetActive(false);
+        Do("OnGuestRoomShelfTopDoor", door, opened);
+        Assert.Equal(new[] { "ガラス戸には鍵がかかっている。" }, ReadAll());
+        Select("item(silver_key)");
+        Do("OnGuestRoomShelfTopDoor", door, opened);
+        Assert.Equal(new[] { "銀の鍵でガラス戸が開いた。" }, ReadAll());
+        Assert.True(Has("item(silver_key)"));
+        Do("OnGuestRoomShelfTopDoor", door, opened);
+        Assert.True(opened.activeSelf);
+
+        Do("OnGuestRoomShelfTeaCup");
+        Assert.Equal(new[] { "ティーカップを手に取った。" }, ReadAll());
+        Assert.True(Has("item(cup)1") && Has("item(cup)2") && Has("item(cup)3"));
+        Assert.False(Stage("棚_ティーカップ").activeSelf);
+        CloseUps();
+
+        // A held cup goes on the saucer tapped in all three views; a tap on it with no cup held takes it back.
+        Do("OnGuestRoomTable");
+        Select("item(cup)2");
+        Do("St4_OnUpTeaSaucer3");
+        Assert.False(Has("item(cup)2"));
+        var cup = Up("アップティーカップ").transform.parent.GetComponentsInChildren<Transform>(true).First(t => t.name == "item(cup)2");
+        Assert.Equal("ソーサー3", cup.parent.name);
+        Assert.True(cup.gameObject.activeSelf);
+        Assert.Equal(1, Stage("ティーカップオブジェ位置").transform.GetChild(2).childCount);
+        Do("St4_OnUpTeaSaucer3");
+        Assert.True(Has("item(cup)2"));
+        Assert.Equal(0, Stage("ズームティーカップ位置").transform.GetChild(2).childCount);
+        CloseUps();
+
+        Do("OnGuestRoomShelfRightBox");
+        Do("OnUpGuestRoomShelfRightBox");
+        Assert.Equal(new[] { "鍵がかかっている。" }, ReadAll());
+        foreach (var panel in "BEF") Do("St4_OnUpBoxPanel_" + panel);
+        Assert.Equal(new[] { "違うようだ。" }, ReadAll());
+        foreach (var panel in "EQR") Do("St4_OnUpBoxPanel_" + panel);
+        Assert.Equal(new[] { "正解のようだ。" }, ReadAll());
+        Do("OnUpGuestRoomShelfRightBox");
+        Assert.True(Up("棚_右箱閉じる").activeSelf && !Up("棚_右箱開ける").activeSelf);
+        Assert.True(Up("床下の磁石").GetComponent<TweenPosition>().enabled);
+        Do("St4_OnUpMagnet");
+        Assert.True(Has("item(magnet)"));
+        Clears(4, "箱の中から磁石が出てきた。");
+    }
+
+    [Fact]
+    public void Stage05TheMagnetLiftsTheLidTheHandkerchiefWipesThePaintingAndTheOwlsGiveTheKey()
+    {
+        Enter(5);
+        ReadAll();
+        var lid = Stage("応接室の床下").GetComponent<SpriteRenderer>();
+        lid.enabled = false;
+        Do("OnGuestRoomCarpet", Stage("カーペット"), Stage("めくれたカーペット").GetComponent<SpriteRenderer>());
+        Assert.True(Stage("めくれたカーペット").activeSelf);
+        Do("OnGuestRoomUnderFloor", lid, Stage("床下収納(開)"));
+        Assert.Equal(new[] { "床下収納の蓋は重くて開かない。" }, ReadAll());
+        Select("item(magnet)");
+        Do("OnGuestRoomUnderFloor", lid, Stage("床下収納(開)"));
+        Assert.Equal(new[] { "磁石で床下収納の蓋が持ち上がった。" }, ReadAll());
+        Assert.True(lid.enabled);
+        Do("OnGuestRoomUnderFloor", lid, Stage("床下収納(開)"));
+        Assert.True(Stage("床下収納(開)").activeSelf);
+        Assert.True(Stage("ハンカチ").GetComponent<TweenPosition>().enabled);
+        Do("St5_OnUpChief");
+        Assert.Equal(new[] { "ハンカチを手に入れた。\n汚れを拭けそうだ。" }, ReadAll());
+        CloseUps();
+
+        // Three swipes across the dirt with the handkerchief wipe it off.
+        var dirt = Stage("応接室の絵画汚れ");
+        Select("item(chief)");
+        for (int i = 1; i <= 3; i++)
+        {
+            Engine.Touch(dirt.transform.position, TouchPhase.Moved);
+            Engine.Step();
+            Engine.Touch(new Vector2(500, 500), TouchPhase.Moved);
+            Engine.Step();
+            if (i < 3) Assert.Equal(1f - i / 3f, dirt.GetComponent<SpriteRenderer>().color.a, 3);
+        }
+        Assert.False(dirt.activeSelf);
+        Assert.False(Has("item(chief)"));
+
+        Do("OnGuestRoomOwl");
+        Do("OnUpOwl3");
+        Assert.False(Up("アップフクロウ口").activeSelf);
+        for (int i = 0; i < 4; i++) Do("OnUpOwl1");
+        Assert.Equal(new[] { "ふくろうの口が開いた。" }, ReadAll());
+        Assert.True(Up("アップフクロウ口").activeSelf);
+        Assert.Equal(StageGroup.GetStageObject("フクロウ位置").transform.GetChild(4).position, Stage("フクロウ(オブジェ)").transform.GetChild(0).position);
+        Do("St5_OnUpStudyKey");
+        Assert.True(Has("item(study_key)"));
+        Clears(5, "光る物は書斎の鍵だった。");
+    }
 }
