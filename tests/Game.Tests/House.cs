@@ -33,7 +33,7 @@ public static class House
             "応接室の床下", "応接室の棚", "応接室の絵画汚れ", "応接室の鹿_重り有り", "応接室の鹿_重り無し", "柱時計の鍵", "棚_ソーサー1",
             "棚_ティーカップ", "棚_左の引き出しの取手", "棚_左の引き出しの取手(小)", "羽なし帽子", "羽なし帽子(ズーム)", "背景_絵画汚れ",
             "蓄音機のレコード", "銀の鍵", "鹿重り有り", "鹿重り無し" },
-        ["書斎"] = new[] { "書斎の右本棚_メモ2", "書斎の左本棚_バラバラ本", "書斎の左本棚_メモ(迷路)", "書斎の左本棚_本1引き抜く", "書斎の棚_コインケース",
+        ["書斎"] = new[] { "机の引き出し", "机の引き出し(開)", "書斎の右本棚_メモ2", "書斎の左本棚_バラバラ本", "書斎の左本棚_メモ(迷路)", "書斎の左本棚_本1引き抜く", "書斎の棚_コインケース",
             "書斎の棚_標本", "書斎の棚_標本St19以降", "オルゴールのゼンマイ(ズーム)", "コインケース答え(ズーム)", "ネズミオブジェクト", "書斎のストーブ火",
             "書斎のストーブ火(ズーム)", "書斎のバラバラ本", "書斎のメモ1", "書斎のメモ2", "書斎の火かき棒", "書斎の火かき棒(ズーム)", "書斎の猫(ズーム)",
             "蝶の標本答え(ズーム)", "鍵付き箱" },
@@ -71,17 +71,19 @@ public static class House
         ["GuestRoomShelfLeftBox"] = new[] { "棚_左箱開ける", "棚_左箱閉じる", "棚_左鍵穴" },
         ["GuestRoomPainting"] = new[] { "応接室の絵画汚れ" },
         ["GuestRoomTable"] = new[] { "アップティーカップ", "アップティーカップ位置" },
-        ["GuestRoomDeer"] = new[] { "鹿の角_重り有り(アップ)", "鹿の角_重り無し(アップ)", "St10_鉛の重り" },
+        ["GuestRoomDeer"] = new[] { "鹿の角_重り有り(アップ)", "鹿の角_重り無し(アップ)" },
         ["StudyRoomCoinCase"] = new[] { "書斎の空コインケースの蓋(アップ)", "St13以降コインケース本体(アップ)", "コインケース本体(アップ)", "コインケース本体答え(アップ)",
             "コインケース内の金コイン(アップ)", "コインケース内の銀コイン(アップ)", "コインケース内の銅コイン(アップ)", "コインの位置(アップ)" },
         ["ItemAllCoin"] = new[] { "コイン3つ(アップ)" },
         ["StudyRoomSpecimen"] = new[] { "書斎の標本の蓋(アップ)", "書斎の標本本体(アップ)", "書斎の標本本体答え(アップ)", "St14以降書斎の標本本体(アップ)" },
         ["StudyRoomMusicBox"] = new[] { "書斎のオルゴール(アップ)", "オルゴールのゼンマイ(アップ)" },
-        ["StudyRoomStandClock"] = new[] { "書斎の置き時計開いてる(アップ)", "置き時計の分針(アップ)", "置き時計の時針(アップ)", "時計の時針(アップ)", "時針ボタン", "分針ボタン" },
+        ["StudyRoomStandClock"] = new[] { "書斎の置き時計開いてる(アップ)", "St10_鉛の重り" },
+        ["StandClockBord"] = new[] { "置き時計の分針(アップ)", "置き時計の時針(アップ)", "時針ボタン", "分針ボタン" },
+        ["ApartBooks"] = new[] { "赤い本(アップ)", "青い本(アップ)", "ピンクの本(アップ)", "緑の本(アップ)" },
+        ["DumyBook"] = new[] { "アイテム(マッチ)" },
         ["StudyRoomStaub"] = new[] { "書斎のストーブ火着いてる" },
         ["StudyRoomStaubFire"] = new[] { "置いた皿(アップ)", "雪印の皿変化前(アップ)", "雪印の皿変化後(アップ)" },
-        ["StudyRoomStep"] = new[] { "書斎の踏み台" },
-        ["MouseNest"] = new[] { "ネズミ(アップ)", "St8_鉛の重り" },
+        ["StudyRoomStep"] = new[] { "書斎の踏み台", "ネズミ(アップ)" },
         ["StudyRoomRadio"] = new[] { "ラジオのつまみ(アップ)01", "ラジオのつまみ(アップ)02", "ラジオのつまみ(アップ)03" },
         ["GardenLockBox"] = new[] { "屋上庭園の箱閉じてる(アップ)", "屋上庭園の箱開いてる(アップ)", "屋上庭園の箱パネル(アップ)01", "屋上庭園の箱パネル(アップ)02",
             "屋上庭園の箱パネル(アップ)03" },
@@ -89,8 +91,8 @@ public static class House
         ["BilliardBalls"] = new[] { "ビリヤードのボール(アップ)", "ビリヤードのボール4個(アップ)" },
         ["PlayRoomPiano"] = new[] { "ピアノの鍵盤の蓋(アップ)", "ピアノの鍵盤消える場所(アップ)" },
         ["PlayRoomStairsBack"] = new[] { "St12_階段裏ヒント(アップ)", "St13_階段裏ヒント(アップ)", "St14_階段裏ヒント(アップ)", "St15_階段裏ヒント(アップ)" },
-        ["ItemLockBox"] = new[] { "鍵付き箱", "鍵付き箱ふた(閉してる)", "鍵付き箱ふた(開いてる)" },
-        ["ItemSilverBox"] = new[] { "銀の箱(アップ)", "銀の箱閉じてる(アップ)", "銀の箱開いてる(アップ)" },
+        ["ItemLockBox"] = new[] { "鍵付き箱", "鍵付き箱ふた(閉してる)", "鍵付き箱ふた(開いてる)", "St8_鉛の重り" },
+        ["ItemSilverBox"] = new[] { "銀の箱(アップ)", "銀の箱閉じてる(アップ)", "銀の箱開いてる(アップ)", "時計の時針(アップ)" },
         ["ItemScissors"] = new[] { "ハサミ(アップ)", "アイテムハサミ(アップ)" },
         ["ItemFruit"] = new[] { "フルーツ(アップ)", "フルーツ半分(アップ)" },
         ["ItemPoster"] = new[] { "アイテム注意書き(アップ)", "注意書きにペンキ(アップ)" },
@@ -98,7 +100,6 @@ public static class House
         ["ItemCandle"] = new[] { "ろうそくの火(アップ)" },
         ["St23ItemMemo"] = new[] { "St23メモを濡らした(アイテムアップ)" },
         ["Spring"] = new[] { "アイテム(ゼンマイ1)" },
-        ["ItemMatch"] = new[] { "アイテム(マッチ)" },
         ["ItemQueen"] = new[] { "クイーン駒(アップ)" },
         ["ItemKnight"] = new[] { "ナイト駒(アップ)" },
         ["ItemBishop"] = new[] { "ビショップ駒(アップ)" },
@@ -106,14 +107,14 @@ public static class House
         ["UnderGroundShelf3"] = new[] { "St21ヒント2(アップ)" },
     };
 
-    static readonly string[] OtherScreens = { "AllButterfly", "AllTeaCup", "ApartBooks", "Catalog", "Chief", "DumyBook", "EnglishBook",
+    static readonly string[] OtherScreens = { "MouseNest", "ItemMatch", "AllButterfly", "AllTeaCup", "Catalog", "Chief", "EnglishBook",
         "GardenFlowerSignboard", "GardenLeftFence", "GardenSproutSignboard", "GuestRoomHat", "GuestRoomInVase", "GuestRoomShelfRightDrawer",
         "GuestRoomStandlight", "GuestRoomWallClockKey", "HomeGardenBook", "ItemAx", "ItemBlackButterfly", "ItemBottleInAsh", "ItemBottleInManure",
         "ItemBottleInSoil", "ItemClockNeedle", "ItemCopperCoin", "ItemFeather", "ItemFeatherNeedle", "ItemFireWood", "ItemGoldCoin", "ItemGoldKey",
         "ItemGreenButterfly", "ItemHandle", "ItemKing", "ItemLead", "ItemLeads", "ItemLight", "ItemLightBulb", "ItemMaze", "ItemMaze2", "ItemMaze3",
         "ItemMemoSt14", "ItemMemoSt20", "ItemOrangeButterfly", "ItemPoker", "ItemPrrotFeather", "ItemPurpleButterfly", "ItemRook", "ItemScoop",
         "ItemSeed", "ItemSilverCoin", "ItemSnowDish", "ItemSpring2", "ItemWhiteButterfly", "ItemYellowButterfly", "Magnet", "Record", "ShelfParts",
-        "SilverKey", "St21GuestRoomClock", "St21GuestRoomWallClock", "St21StandClockBord", "St21StudyRoomStandClock", "StandClockBord", "StudyKey",
+        "SilverKey", "St21GuestRoomClock", "St21GuestRoomWallClock", "St21StandClockBord", "St21StudyRoomStandClock", "StudyKey",
         "StudyRoomDeskDrawer", "StudyRoomTVShelfDoor", "StudyRoomTrophy", "StudyRoomTypewriter", "TeaCup1", "TeaCup2", "TeaCup3", "UnderGroundCipher",
         "UnderGroundPadlock", "UnderGroundShelf1", "UnderGroundShelf2", "WallClockKey", "EscapeIcon", "GuestRoomWallClockZoom" };
 
@@ -154,6 +155,8 @@ public static class House
     {
         "アップテディベアゼンマイ", "St2以降のレコード", "応接室の絵画汚れ", "St13以降コインケース本体(アップ)", "オルゴールのゼンマイ(アップ)",
         "ビリヤードのボール4個(アップ)", "アップ柱時計レコード", "アイテム(ゼンマイ1)", "重り", "アップフクロウ口",
+        "置いた皿(アップ)", "雪印の皿変化後(アップ)", "書斎のストーブ火", "書斎のストーブ火(ズーム)", "書斎のストーブ火着いてる", "鍵付き箱ふた(開いてる)",
+        "ネズミオブジェクト", "ネズミ(アップ)", "置き時計の時針(アップ)", "時針ボタン", "分針ボタン", "書斎の置き時計開いてる(アップ)", "銀の箱開いてる(アップ)", "書斎の左本棚_本1引き抜く",
     };
 
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
@@ -220,7 +223,7 @@ public static class House
 
     public static GameObject StageObject(string name, GameObject parent)
     {
-        var go = Obj(name, parent);
+        var go = Obj(name, parent, !StartHidden.Contains(name));
         go.transform.localPosition = new Vector3(parent.transform.childCount * 2, 0, 0);
         go.layer = TapLayer;
         var tap = go.AddComponent<StageObjEvent>();

@@ -74,6 +74,7 @@ public abstract class StageTest : GameTest
     /// <summary>The text on screen, once typed out and waiting for a tap.</summary>
     protected string Shown()
     {
+        RunUntil(() => Text.IsActive, what: "a text");
         RunUntil(() => Text.IsSendButtonActive || Text.IsCloseButtonActive || !Text.IsActive, what: "the line to be typed out");
         return Text.TextLabel;
     }
