@@ -155,8 +155,13 @@ public static class House
     {
         "アップテディベアゼンマイ", "St2以降のレコード", "応接室の絵画汚れ", "St13以降コインケース本体(アップ)", "オルゴールのゼンマイ(アップ)",
         "ビリヤードのボール4個(アップ)", "アップ柱時計レコード", "アイテム(ゼンマイ1)", "重り", "アップフクロウ口",
-        "置いた皿(アップ)", "雪印の皿変化後(アップ)", "書斎のストーブ火", "書斎のストーブ火(ズーム)", "書斎のストーブ火着いてる", "鍵付き箱ふた(開いてる)",
-        "ネズミオブジェクト", "ネズミ(アップ)", "置き時計の時針(アップ)", "時針ボタン", "分針ボタン", "書斎の置き時計開いてる(アップ)", "銀の箱開いてる(アップ)", "書斎の左本棚_本1引き抜く",
+        "置いた皿(アップ)", "雪印の皿変化後(アップ)", "書斎のストーブ火着いてる", "鍵付き箱ふた(開いてる)", "ネズミ(アップ)", "置き時計の時針(アップ)",
+        "時針ボタン", "分針ボタン", "書斎の置き時計開いてる(アップ)", "銀の箱開いてる(アップ)",
+    };
+
+    static readonly HashSet<string> StageHidden = new HashSet<string>
+    {
+        "書斎のストーブ火", "書斎のストーブ火(ズーム)", "ネズミオブジェクト", "書斎の左本棚_本1引き抜く",
     };
 
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
@@ -223,7 +228,7 @@ public static class House
 
     public static GameObject StageObject(string name, GameObject parent)
     {
-        var go = Obj(name, parent, !StartHidden.Contains(name));
+        var go = Obj(name, parent, !StageHidden.Contains(name));
         go.transform.localPosition = new Vector3(parent.transform.childCount * 2, 0, 0);
         go.layer = TapLayer;
         var tap = go.AddComponent<StageObjEvent>();
