@@ -240,9 +240,13 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
 
+        /// <summary>
+        /// This object's and its descendants' components, depth first; without includeInactive an object that is
+        /// switched off itself is left out with what lies under it (the scripts look inside closed close-ups).
+        /// </summary>
         internal IEnumerable<T> FindInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !go.activeInHierarchy) yield break;
+            if (!includeInactive && !go.active) yield break;
             foreach (var c in go.GetComponents<T>()) yield return c;
             foreach (var child in children.ToList())
                 if (includeInactive || child.go.active)

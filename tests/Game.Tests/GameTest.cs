@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
         SetStatic(typeof(CameraFade), "isdont_destory", false);
         SetStatic(typeof(CameraFade), "IsActive", false);
         SetStatic(typeof(CameraFade), "IsLoadingTextShow", true);
+        SetStatic(typeof(AppliExtention.NativeToast), "Shown", null);
         Engine.Build(() => Ads = Make.Obj<AdManager>("AdManager"));
         UnityEngine.Object.DontDestroyOnLoad(Ads);
     }

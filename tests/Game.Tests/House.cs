@@ -47,7 +47,8 @@ public static class House
             "噴水アニメーション(ズーム)", "屋上庭園のゼンマイ(オブジェ)", "屋上庭園の中央ゼンマイ(オブジェ)", "屋上庭園の咲いた花(オブジェ)",
             "屋上庭園の木の実(ズーム)", "屋上庭園の柵右(ズーム)01", "屋上庭園の柵右(ズーム)02", "屋上庭園の柵左(ズーム)01", "屋上庭園の柵左(ズーム)02",
             "屋上庭園の注意書き(オブジェ)", "屋上庭園の注意書き(ズーム)", "屋上庭園の花壇(ズーム)", "屋上庭園の足場(オブジェ)",
-            "屋上庭園の金芽のぜんまい(ズーム)", "肥料(オブジェ)", "肥料(ズーム)", "花が咲くアニメーション(ズーム)", "蝶7つ(ズーム)", "電球(オブジェ)",
+            "屋上庭園の金芽のぜんまい(ズーム)", "肥料(オブジェ)", "緑色の花(ズーム)", "赤色の花(ズーム)", "水色の花(ズーム)", "橙色の花(ズーム)",
+            "紫色の花(ズーム)", "黃色の花(ズーム)", "肥料(ズーム)", "花が咲くアニメーション(ズーム)", "蝶7つ(ズーム)", "電球(オブジェ)",
             "電球(ズーム)", "鳥の羽根(オブジェ)" },
         ["地下室"] = new[] { "ねずみと猫のアニメーション", "ろうそく着いてない(オブジェ)", "ろうそく着いてない(ズーム)", "ろうそく着いてる(オブジェ)",
             "ろうそく着いてる(ズーム)", "アイテムスコップ(ズーム)", "アイテムマッチ(オブジェ)", "アイテムマッチ(ズーム)", "アイテム瓶(オブジェ)",
@@ -87,14 +88,17 @@ public static class House
         ["StudyRoomStep"] = new[] { "書斎の踏み台", "ネズミ(アップ)" },
         ["StudyRoomRadio"] = new[] { "ラジオのつまみ(アップ)01", "ラジオのつまみ(アップ)02", "ラジオのつまみ(アップ)03" },
         ["GardenLockBox"] = new[] { "屋上庭園の箱閉じてる(アップ)", "屋上庭園の箱開いてる(アップ)", "屋上庭園の箱パネル(アップ)01", "屋上庭園の箱パネル(アップ)02",
-            "屋上庭園の箱パネル(アップ)03" },
+            "屋上庭園の箱パネル(アップ)03", "アイテムハサミ(アップ)" },
+        ["GardenLeftFence"] = Numbered("柵のパネル(アップ)0", 4),
+        ["ValveCover"] = new[] { "噴水のバルブカバー(アップ)", "噴水のバルブ(アップ)", "噴水のパネル(アップ)01", "噴水のパネル(アップ)02", "噴水のパネル(アップ)03",
+            "噴水のパネル(アップ)04" },
         ["GardenSproutSpring"] = new[] { "屋上庭園の金芽ぜんまい(アップ)" },
         ["BilliardBalls"] = new[] { "ビリヤードのボール(アップ)", "ビリヤードのボール4個(アップ)" },
         ["PlayRoomPiano"] = new[] { "ピアノの鍵盤の蓋(アップ)", "ピアノの鍵盤消える場所(アップ)" },
         ["PlayRoomStairsBack"] = new[] { "St12_階段裏ヒント(アップ)", "St13_階段裏ヒント(アップ)", "St14_階段裏ヒント(アップ)", "St15_階段裏ヒント(アップ)" },
         ["ItemLockBox"] = new[] { "鍵付き箱", "鍵付き箱ふた(閉してる)", "鍵付き箱ふた(開いてる)", "St8_鉛の重り" },
         ["ItemSilverBox"] = new[] { "銀の箱(アップ)", "銀の箱閉じてる(アップ)", "銀の箱開いてる(アップ)", "時計の時針(アップ)" },
-        ["ItemScissors"] = new[] { "ハサミ(アップ)", "アイテムハサミ(アップ)" },
+        ["ItemScissors"] = new[] { "ハサミ(アップ)" },
         ["ItemFruit"] = new[] { "フルーツ(アップ)", "フルーツ半分(アップ)" },
         ["ItemPoster"] = new[] { "アイテム注意書き(アップ)", "注意書きにペンキ(アップ)" },
         ["ItemBottle"] = new[] { "ろうそく(アイテムアップ)" },
@@ -104,12 +108,11 @@ public static class House
         ["ItemQueen"] = new[] { "クイーン駒(アップ)" },
         ["ItemKnight"] = new[] { "ナイト駒(アップ)" },
         ["ItemBishop"] = new[] { "ビショップ駒(アップ)" },
-        ["ValveCover"] = new[] { "噴水のバルブカバー(アップ)", "噴水のバルブ(アップ)" },
         ["UnderGroundShelf3"] = new[] { "St21ヒント2(アップ)" },
     };
 
     static readonly string[] OtherScreens = { "MouseNest", "ItemMatch", "AllButterfly", "AllTeaCup", "Catalog", "Chief", "EnglishBook",
-        "GardenFlowerSignboard", "GardenLeftFence", "GardenSproutSignboard", "GuestRoomHat", "GuestRoomInVase", "GuestRoomShelfRightDrawer",
+        "GardenFlowerSignboard", "GardenSproutSignboard", "GuestRoomHat", "GuestRoomInVase", "GuestRoomShelfRightDrawer",
         "GuestRoomStandlight", "GuestRoomWallClockKey", "HomeGardenBook", "ItemAx", "ItemBlackButterfly", "ItemBottleInAsh", "ItemBottleInManure",
         "ItemBottleInSoil", "ItemClockNeedle", "ItemCopperCoin", "ItemFeather", "ItemFeatherNeedle", "ItemFireWood", "ItemGoldCoin", "ItemGoldKey",
         "ItemGreenButterfly", "ItemHandle", "ItemKing", "ItemLead", "ItemLeads", "ItemLight", "ItemLightBulb", "ItemMaze", "ItemMaze2", "ItemMaze3",
@@ -137,6 +140,12 @@ public static class House
         ["ズームティーカップ位置"] = Numbered("ソーサー", 3),
         ["鹿の角_重り有り(アップ)"] = new[] { "角", "重り" },
         ["コインの位置(アップ)"] = Numbered("コイン穴", 15),
+        ["蝶7つ(ズーム)"] = new[] { "橙", "黃", "緑", "紫", "黒1", "黒2", "白" },
+        ["花が咲くアニメーション(ズーム)"] = Numbered("花", 2),
+        ["ピンク花が咲くアニメーション(ズーム)"] = Numbered("ピンクの花", 3),
+        ["緑色の花(ズーム)"] = new[] { "止まる所" }, ["赤色の花(ズーム)"] = new[] { "止まる所" }, ["水色の花(ズーム)"] = new[] { "止まる所" },
+        ["橙色の花(ズーム)"] = new[] { "止まる所" }, ["紫色の花(ズーム)"] = new[] { "止まる所" }, ["黃色の花(ズーム)"] = new[] { "止まる所" },
+        ["遊戯室の鳥かご(オブジェ)"] = new[] { "オウムのいる鳥かご", "空の鳥かご" },
     };
 
     /// <summary>What a tap (up) or a drag (move, and moved when it ends) on a room object calls, as its StageObjEvent holds it.</summary>
@@ -163,6 +172,8 @@ public static class House
         "コインケース内の金コイン(アップ)", "コインケース内の銀コイン(アップ)", "コインケース内の銅コイン(アップ)", "コインケース本体答え(アップ)",
         "ナイト駒(アップ)", "コイン3つ(アップ)", "St12_階段裏ヒント(アップ)", "St13_階段裏ヒント(アップ)", "St14_階段裏ヒント(アップ)",
         "St15_階段裏ヒント(アップ)", "棚_左箱閉じる", "ピアノの鍵盤の蓋(アップ)", "ビショップ駒(アップ)", "クイーン駒(アップ)", "書斎の標本本体答え(アップ)",
+        "注意書きにペンキ(アップ)", "屋上庭園の箱開いてる(アップ)", "フルーツ半分(アップ)", "橙", "黃", "緑", "紫", "黒1", "黒2", "白", "花1", "花2",
+        "ピンクの花1", "ピンクの花2", "ピンクの花3", "空の鳥かご",
     };
 
     static readonly HashSet<string> StageHidden = new HashSet<string>
@@ -170,7 +181,9 @@ public static class House
         "書斎のストーブ火", "書斎のストーブ火(ズーム)", "ネズミオブジェクト", "書斎の左本棚_本1引き抜く", "ソファの隙間",
         "ルーク駒(オブジェ)", "ルーク駒(ズーム)", "ナイト駒(オブジェ)", "ナイト駒(ズーム)", "ビショップ駒(オブジェ)", "ビショップ駒(ズーム)",
         "クイーン駒(オブジェ)", "クイーン駒(ズーム)", "キング駒(オブジェ)", "キング駒(ズーム)", "遊戯室の階段アニメーション", "コインケース答え(ズーム)",
-        "オルゴールのゼンマイ(ズーム)", "蝶の標本答え(ズーム)",
+        "オルゴールのゼンマイ(ズーム)", "蝶の標本答え(ズーム)", "屋上庭園の柵左(ズーム)02", "屋上庭園の柵右(ズーム)02", "噴水アニメーション(ズーム)",
+        "屋上庭園の咲いた花(オブジェ)", "書斎の棚_標本St19以降", "オウムいない(ズーム)", "屋上庭園の中央ゼンマイ(オブジェ)", "屋上庭園の足場(オブジェ)",
+        "中央金芽のゼンマイ(ズーム)",
     };
 
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
@@ -324,7 +337,7 @@ public static class House
         go.AddComponent<UIEventTrigger>();
         go.AddComponent<BoxCollider2D>();
         AddTweens(go);
-        if (name.StartsWith("屋上庭園の箱パネル")) Label("数字", go, "1");
+        if (name.Contains("パネル(アップ)")) Label("文字", go, name.StartsWith("柵") ? "あ" : "1");
         AddChildren(go, true);
         return go;
     }
@@ -532,6 +545,27 @@ public static class House
     /// <summary>The fields that one stage's manager holds in its scene.</summary>
     static void StageFields(int stage)
     {
+        var gm = manager.gameObject;
+        if (stage == 20 || stage == 25)
+        {
+            var body = Obj("EndingBody", gm, false);
+            var view = Obj<TweenAlpha>("EndingView", body, false);
+            view.from = 0; view.to = 1;
+            Engine.Set(manager, "ending.body", body);
+            Engine.Set(manager, "ending.viewscreen", view);
+            Engine.Set(manager, "ending.bird", Obj<Animator>("EndingBird", body, false));
+            Engine.Set(manager, "ending.invitation", Obj("Invitation", body, false));
+        }
+        if (stage == 20)
+        {
+            var buttons = Obj<TweenPosition>("BirdCageButtons", gm, false);
+            buttons.enabled = false;
+            buttons.onFinished.Add(Call(manager, "SelectButtonFinish"));
+            Button("BirdYes", buttons.gameObject, manager, "OnBirdCageYes");
+            Button("BirdNo", buttons.gameObject, manager, "OnBirdCageNo");
+            Engine.Set(manager, "button._contents", buttons);
+            Engine.Set(manager, "bird_runaway", Obj<Animator>("BirdRunaway", gm, false).gameObject);
+        }
         if (stage == 1)
         {
             var tutorial = Obj("Tutorial", manager.gameObject);

@@ -75,7 +75,12 @@ public abstract class StageTest : GameTest
     protected string Shown()
     {
         RunUntil(() => Text.IsActive, what: "a text");
-        RunUntil(() => Text.IsSendButtonActive || Text.IsCloseButtonActive || !Text.IsActive, what: "the line to be typed out");
+        string last = null;
+        int still = 0;
+        // A text without a close button ends on its last line, which then stays still.
+        RunUntil(() => Text.IsSendButtonActive || Text.IsCloseButtonActive || !Text.IsActive ||
+                       (still = Text.TextLabel == last ? still + 1 : 0) > 5 | (last = Text.TextLabel) == null,
+            what: "the line to be typed out");
         return Text.TextLabel;
     }
 
@@ -86,7 +91,7 @@ public abstract class StageTest : GameTest
         while (true)
         {
             lines.Add(Shown());
-            if (Text.IsCloseButtonActive || !Text.IsActive) break;
+            if (!Text.IsSendButtonActive) break;
             Text.OnNextText();
             Engine.Step(2);
         }
