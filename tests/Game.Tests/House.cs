@@ -101,7 +101,6 @@ public static class House
         ["ItemScissors"] = new[] { "ハサミ(アップ)" },
         ["ItemFruit"] = new[] { "フルーツ(アップ)", "フルーツ半分(アップ)" },
         ["ItemPoster"] = new[] { "アイテム注意書き(アップ)", "注意書きにペンキ(アップ)" },
-        ["ItemBottle"] = new[] { "ろうそく(アイテムアップ)" },
         ["ItemCandle"] = new[] { "ろうそくの火(アップ)" },
         ["St23ItemMemo"] = new[] { "St23メモを濡らした(アイテムアップ)" },
         ["Spring"] = new[] { "アイテム(ゼンマイ1)" },
@@ -109,6 +108,7 @@ public static class House
         ["ItemKnight"] = new[] { "ナイト駒(アップ)" },
         ["ItemBishop"] = new[] { "ビショップ駒(アップ)" },
         ["UnderGroundShelf3"] = new[] { "St21ヒント2(アップ)" },
+        ["ItemBottle"] = new[] { "ろうそく(アイテムアップ)" },
     };
 
     static readonly string[] OtherScreens = { "MouseNest", "ItemMatch", "AllButterfly", "AllTeaCup", "Catalog", "Chief", "EnglishBook",
@@ -119,8 +119,16 @@ public static class House
         "ItemMemoSt14", "ItemMemoSt20", "ItemOrangeButterfly", "ItemPoker", "ItemPrrotFeather", "ItemPurpleButterfly", "ItemRook", "ItemScoop",
         "ItemSeed", "ItemSilverCoin", "ItemSnowDish", "ItemSpring2", "ItemWhiteButterfly", "ItemYellowButterfly", "Magnet", "Record", "ShelfParts",
         "SilverKey", "St21GuestRoomClock", "St21GuestRoomWallClock", "St21StandClockBord", "St21StudyRoomStandClock", "StudyKey",
-        "StudyRoomDeskDrawer", "StudyRoomTVShelfDoor", "StudyRoomTrophy", "StudyRoomTypewriter", "TeaCup1", "TeaCup2", "TeaCup3", "UnderGroundCipher",
-        "UnderGroundPadlock", "UnderGroundShelf1", "UnderGroundShelf2", "WallClockKey", "EscapeIcon", "GuestRoomWallClockZoom" };
+        "StudyRoomDeskDrawer", "StudyRoomTVShelfDoor", "StudyRoomTrophy", "StudyRoomTypewriter", "TeaCup1", "TeaCup2", "TeaCup3", "UnderGroundCipher", "UnderGroundPadlock", "UnderGroundShelf1", "UnderGroundShelf2", "WallClockKey", "EscapeIcon", "GuestRoomWallClockZoom" };
+
+    /// <summary>Close-ups that are a shelf of panels turning through their contents: the shelf, its panels and contents.</summary>
+    static readonly Dictionary<string, (Type type, int panels, string contents)> Shelves = new Dictionary<string, (Type, int, string)>
+    {
+        ["UnderGroundShelf1"] = (typeof(UGShelf1), 3, "0123456789"),
+        ["UnderGroundShelf2"] = (typeof(UGShelf2), 4, "0123456789"),
+        ["UnderGroundShelf3"] = (typeof(UGShelf3), 6, "AEIMNUZ"),
+        ["UnderGroundPadlock"] = (typeof(BaseUGShelf), 4, "0123456789"),
+    };
 
     /// <summary>Children that the scripts count or index: owls, their points, cups and saucers, weights.</summary>
     static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
@@ -174,6 +182,7 @@ public static class House
         "St15_階段裏ヒント(アップ)", "棚_左箱閉じる", "ピアノの鍵盤の蓋(アップ)", "ビショップ駒(アップ)", "クイーン駒(アップ)", "書斎の標本本体答え(アップ)",
         "注意書きにペンキ(アップ)", "屋上庭園の箱開いてる(アップ)", "フルーツ半分(アップ)", "橙", "黃", "緑", "紫", "黒1", "黒2", "白", "花1", "花2",
         "ピンクの花1", "ピンクの花2", "ピンクの花3", "空の鳥かご",
+        "ろうそく(アイテムアップ)", "ろうそくの火(アップ)", "St21ヒント2(アップ)", "St23メモを濡らした(アイテムアップ)",
     };
 
     static readonly HashSet<string> StageHidden = new HashSet<string>
@@ -183,7 +192,10 @@ public static class House
         "クイーン駒(オブジェ)", "クイーン駒(ズーム)", "キング駒(オブジェ)", "キング駒(ズーム)", "遊戯室の階段アニメーション", "コインケース答え(ズーム)",
         "オルゴールのゼンマイ(ズーム)", "蝶の標本答え(ズーム)", "屋上庭園の柵左(ズーム)02", "屋上庭園の柵右(ズーム)02", "噴水アニメーション(ズーム)",
         "屋上庭園の咲いた花(オブジェ)", "書斎の棚_標本St19以降", "オウムいない(ズーム)", "屋上庭園の中央ゼンマイ(オブジェ)", "屋上庭園の足場(オブジェ)",
-        "中央金芽のゼンマイ(ズーム)",
+        "中央金芽のゼンマイ(ズーム)", "アイテム瓶(オブジェ)", "樽の水アニメーション(ズーム)", "樽の水(オブジェ)", "ろうそく着いてない(オブジェ)",
+        "ろうそく着いてない(ズーム)", "ろうそく着いてる(オブジェ)", "ろうそく着いてる(ズーム)", "ねずみと猫のアニメーション", "ハイスプラッシュ(オブジェ)",
+        "ハイスプラッシュ(ズーム)", "St25オウム(オブジェ)", "St25オウム(ズーム)", "地下室のバルブ(オブジェ)", "地下室のバルブ(ズーム)", "書斎の猫(ズーム)",
+        "遊戯室の猫(オブジェ)", "遊戯室の猫(ズーム)", "遊戯室のボール4個(オブジェ)", "ビリヤードのボール4個(ズーム)",
     };
 
     /// <summary>Every item sprite the item atlas holds, and the empty box.</summary>
@@ -247,6 +259,8 @@ public static class House
                 StageObject(name, name.Contains("(ズーム)") ? zoombody.transform.GetChild(0).gameObject : group.gameObject);
         }
     }
+
+    static GameObject Named(string name) => Engine.Objects.First(g => g.name == name);
 
     public static GameObject StageObject(string name, GameObject parent)
     {
@@ -316,7 +330,17 @@ public static class House
         {
             var prefab = Engine.Prefab("Up" + screen);
             prefab.AddComponent<Animator>();
+            prefab.AddComponent<AddEventDelegate>();
             prefab.AddComponent<UI2DSprite>();
+            if (Shelves.TryGetValue(screen, out var shelf))
+            {
+                var component = (BaseUGShelf)prefab.AddComponent(shelf.type);
+                var panels = Obj("パネル", prefab);
+                var labels = Enumerable.Range(0, shelf.panels).Select(i => Label("文字", UpObject(i.ToString(), panels), shelf.contents.Substring(0, 1))).ToList();
+                Engine.Set(component, "panels", panels);
+                Engine.Set(component, "labels", labels);
+                Engine.Set(component, "contents", shelf.contents.Select(c => c.ToString()).ToList());
+            }
             if (UpScreens.TryGetValue(screen, out var objects))
                 foreach (var name in objects) UpObject(name, prefab);
             events.Add(new UpScreenGroup.UpObjEvent { prefabs = prefab });
@@ -555,6 +579,33 @@ public static class House
             Engine.Set(manager, "ending.viewscreen", view);
             Engine.Set(manager, "ending.bird", Obj<Animator>("EndingBird", body, false));
             Engine.Set(manager, "ending.invitation", Obj("Invitation", body, false));
+        }
+        if (stage == 21)
+        {
+            Named("金の鍵(オブジェ)").SetActive(false);
+            Named("金の鍵(ズーム)").SetActive(false);
+            Named("地下室の蛇口(ズーム)").GetComponent<SpriteRenderer>().enabled = false;
+        }
+        if (stage == 24)
+        {
+            Named("屋上庭園の金芽のぜんまい(ズーム)").GetComponent<SpriteRenderer>().enabled = false;
+            Named("屋上庭園のゼンマイ(オブジェ)").SetActive(false);
+        }
+        if (stage == 25)
+        {
+            var chat = Obj<Animator>("Chat", gm, false);
+            chat.gameObject.AddComponent<AddEventDelegate>();
+            Engine.Set(manager, "chat", chat);
+            Engine.Set(manager, "chatbody", chat.gameObject);
+            var black = Obj<TweenAlpha>("BlackFade", gm, false);
+            Engine.Set(manager, "blackfade", black);
+            var black1 = Obj<TweenAlpha>("BlackFade1", gm, false);
+            black1.onFinished.Add(Call(manager, "BlackTweenFinish1"));
+            Engine.Set(manager, "blackfade1", black1);
+            Engine.Set(manager, "tobe_label", Label("ToBe", gm));
+            var tap = Obj<BoxCollider2D>("EndTap", gm);
+            tap.enabled = false;
+            Engine.Set(manager, "endtap", tap);
         }
         if (stage == 20)
         {
