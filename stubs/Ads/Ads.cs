@@ -34,6 +34,7 @@ public class AdManager : MonoBehaviour
     {
         Icons.Clear();
         Icons.UnionWith(placements);
+        Show("icons " + string.Join(",", placements));
     }
 
     public void IconHide() => Icons.Clear();

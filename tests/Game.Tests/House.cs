@@ -540,6 +540,7 @@ public static class House
         {
             var contents = Obj<TweenPosition>("ContactPanel" + i, go, false);
             contents.to = new Vector3(0, 100, 0);
+            contents.duration = 0.3f;
             foreach (var m in panels[i]) Label("Label", Button(m.Replace("OnAnswer", "").Substring(i == 0 ? 2 : 0), contents.gameObject, contact, m));
             Engine.Set(contact, "buttons[" + i + "]._contents", contents);
         }
