@@ -64,8 +64,6 @@ public class ExtrasTests : StageTest
         Assert.True(FindObject("Page3").activeSelf);
     }
 
-    static void Press(string name) => RunUntil(() => Engine.Click(FindObject(name)), what: name + " to be tappable");
-
     static GameObject In(string parent, string name) => FindObject(parent).transform.Find(name).gameObject;
 
     [Fact]
@@ -244,8 +242,7 @@ public class ExtrasTests : StageTest
         // The menu closing over the escape-icon close-up shows its web view.
         UpScreenGroup.Instance.OnUpScreen("EscapeIcon");
         Assert.Contains("アップ画面下段バナー", Ads.Banners);
-        Press("Menu");
-        RunUntil(() => FindObject("MenuClose").GetComponent<Collider2D>().enabled, what: "the menu");
+        OpenMenu();
         Press("MenuClose");
         RunUntil(() => Engine.Objects.Any(g => g.name == "CommonWebView"), what: "the escape icons' page");
         var view = Find<WebViewObject>("CommonWebView");

@@ -5,9 +5,6 @@ using Xunit;
 /// <summary>The contact chat, the menu, the tutorial and the hint page inside a stage.</summary>
 public class MenuTests : StageTest
 {
-    /// <summary>Runs until the button can be tapped, then taps it.</summary>
-    static void Press(string name) => RunUntil(() => Engine.Click(FindObject(name)), what: name + " to be tappable");
-
     /// <summary>The text typed out, then a tap on to the next.</summary>
     string Next()
     {
@@ -60,12 +57,6 @@ public class MenuTests : StageTest
         Assert.Equal("また何かあったら連絡してね。", Next());
         RunUntil(() => !Text.IsActive && !FindObject("ContactPanel0").activeSelf, what: "the chat to close");
         Assert.False(StageGroup.Instance.IsObjColl);
-    }
-
-    void OpenMenu()
-    {
-        Press("Menu");
-        RunUntil(() => FindObject("Report").GetComponent<Collider2D>().enabled, what: "the menu's buttons");
     }
 
     [Fact]

@@ -27,6 +27,16 @@ public abstract class StageTest : GameTest
     /// <summary>Calls the stage manager's method by name, as a scene's EventDelegate does.</summary>
     protected void Do(string method, params object[] args) => Make.Call(Manager, method, args).Execute();
 
+    /// <summary>Runs until the button can be tapped, then taps it.</summary>
+    protected static void Press(string name) => RunUntil(() => Engine.Click(FindObject(name)), what: name + " to be tappable");
+
+    /// <summary>Opens the menu with the tool bar's button and waits for its buttons to take taps.</summary>
+    protected static void OpenMenu()
+    {
+        Press("Menu");
+        RunUntil(() => FindObject("Report").GetComponent<Collider2D>().enabled, what: "the menu's buttons");
+    }
+
     protected static GameObject Stage(string name) => StageGroup.GetStageObject(name);
     protected static GameObject Up(string name) => UpScreenGroup.GetUpObject(name);
 
