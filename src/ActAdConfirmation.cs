@@ -41,6 +41,7 @@ public class ActAdConfirmation : MonoBehaviour {
         System.Action action = () =>
         {
             CommonWebView.OnOpenURL();
+            IsActive = false;
         };
         CoroutineCommon.CallWaitForSeconds(audio.clipLength, action);
     }

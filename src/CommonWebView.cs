@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The web view of the escape-games promotion, shown on the UpEscapeIcon close-up. The page calls
-/// back with the link the player tapped; the ad confirmation opens it.
+/// back with the link the player tapped; the stage's ad confirmation opens to ask, and its Yes opens it.
 /// </summary>
 public static class CommonWebView
 {
@@ -27,6 +27,8 @@ public static class CommonWebView
 				{
 					link = msg;
 					onimage = true;
+					if (Singleton<UIManager>.Instance != null)
+						Singleton<UIManager>.Instance.GetAdConfirmation.IsActive = true;
 				});
 				webview.LoadURLWithData(PublicMethod.StringBuild(ServerExamination.BaseURL, "webview/escapeicon/escapeicon.php", "?os=", "android"));
 			}

@@ -20,6 +20,7 @@ public class UIManager : Singleton<UIManager>
 	public ToolBar GetToolBar { get { return toolbar; } }
 	public GameUI.Menu GetMenu { get { return menu; } }
 	public GameUI.Contact GetContact { get { return contact; } }
+	public ActAdConfirmation GetAdConfirmation { get { return adconfirmation; } }
 	public GameObject GetCamera { get { return uicamera; } }
 
 	/// <summary>

@@ -440,6 +440,10 @@ public class UpScreenGroup : Singleton<UpScreenGroup>
     {
         obj.SetActive(true);
         upobj.Add(obj);
+        if (obj.name == "UpEscapeIcon")
+        {
+            CommonWebView.Show();
+        }
         textwindow.IsZoomCloseActive = false;
         // The close button is shown one frame later and only if no text window is open at that
         // moment.

@@ -239,29 +239,36 @@ public class ExtrasTests : StageTest
         Engine.Pause(false);
         Assert.Equal(1, Ads.FullScreenAds);
 
-        // The menu closing over the escape-icon close-up shows its web view.
+        // The escape-icon close-up shows its page; the menu hides it and shows it again on closing.
         UpScreenGroup.Instance.OnUpScreen("EscapeIcon");
         Assert.Contains("アップ画面下段バナー", Ads.Banners);
-        OpenMenu();
-        Press("MenuClose");
-        RunUntil(() => Engine.Objects.Any(g => g.name == "CommonWebView"), what: "the escape icons' page");
         var view = Find<WebViewObject>("CommonWebView");
         Assert.True(view.Visible);
         Assert.Equal(new[] { ServerExamination.BaseURL + "webview/escapeicon/escapeicon.php?os=android" }, view.LoadedUrls);
+        OpenMenu();
+        Assert.False(view.Visible);
+        Press("MenuClose");
+        RunUntil(() => view.Visible, what: "the escape icons' page again");
 
-        // A tap on the page's icon asks first; closing the question leaves the link alone.
-        view.Callback("https://promo.example/app");
+        // A tap on the page's icon asks first; closing the question takes the page away and leaves the link alone.
+        const string link = "https://promo.example/app";
+        view.Callback(link);
         var confirm = FindObject("ActAdConfirmation");
-        confirm.SetActive(true);
+        Assert.True(confirm.activeSelf);
         Press("AdClose");
         Assert.False(confirm.activeSelf || view.Visible);
         Assert.Empty(Engine.OpenedUrls);
-        view.Callback("https://promo.example/app");
-        confirm.SetActive(true);
-        Press("AdYes");
-        RunUntil(() => Engine.OpenedUrls.Contains("https://promo.example/app"), what: "the promoted link");
 
-        CommonWebView.Show();
+        // Yes opens the link and closes the question, which then opens and answers again.
+        UpScreenGroup.Instance.OnUpScreen("EscapeIcon");
+        view.Callback(link);
+        Press("AdYes");
+        RunUntil(() => !confirm.activeSelf, what: "the question to close");
+        Assert.Equal(new[] { link }, Engine.OpenedUrls);
+        view.Callback(link);
+        Press("AdYes");
+        RunUntil(() => Engine.OpenedUrls.Count == 2 && !confirm.activeSelf, what: "the second answer");
+
         Text.UpClose();
         Assert.False(view.Visible);
     }
