@@ -16,6 +16,7 @@ public static class ScreenShot
 	{
 		yield return null;
 		capture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGBA32, false);
+		capture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		capture.Apply();
 		if (onCaptured != null)
 			onCaptured();

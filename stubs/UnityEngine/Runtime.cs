@@ -251,6 +251,13 @@ namespace UnityEngine
         }
         public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
         public Color GetPixel(int x, int y) => pixels[y * width + x];
+        /// <summary>Reads the screen's rect into the texture at (destX, destY); with no renderer, the screen is blank black.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height && destY + y < height; y++)
+                for (int x = 0; x < (int)source.width && destX + x < width; x++)
+                    SetPixel(destX + x, destY + y, Color.black);
+        }
         public void Apply() { }
     }
 

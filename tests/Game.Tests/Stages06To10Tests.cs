@@ -202,7 +202,7 @@ public class Stages06To10Tests : StageTest
         RunUntil(() => Up("書斎の置き時計開いてる(アップ)").activeSelf, what: "the clock to open");
         Assert.Equal("UpStudyRoomStandClock", UpScreenGroup.Instance.NowUpScreenName);
         Do("St10_OnUpItemLead");
-        Assert.Equal(new[] { "鹿の角から鉛玉を外した。" }, ReadAll());
+        Assert.Equal(new[] { "置き時計から鉛玉を取り出した。鉛玉が二つそろった。" }, ReadAll());
         Assert.True(Has("item(leads)") && !Has("item(lead)1") && !Has("item(lead)2"));
         CloseUps();
 
