@@ -1285,7 +1285,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
 			AddToStartCommonTextSend("ストーブをタップ");
 		else if( SceneManager.NowSceneID + 1 >= 11 && SceneManager.NowSceneID + 1 <= 20 ) 
 			AddToStartCommonTextSend("ストーブ(薪無し)をタップ");
-		else if( SceneManager.NowSceneID + 1 == 21 ) 
+		else if( SceneManager.NowSceneID + 1 >= 21 ) 
 			AddToStartCommonTextSend("ストーブ(St21以降)をタップ");
 	}
 

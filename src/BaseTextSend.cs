@@ -47,6 +47,7 @@ public class BaseTextSend
         if (string.IsNullOrEmpty(textdata)) yield break;
 
         cache_text = textdata;
+        IsSendStop = false;
 
         if (!textwindow.activeSelf) textwindow.SetActive(true);
         yield return new WaitForSeconds(show_interval);
@@ -57,6 +58,7 @@ public class BaseTextSend
         
         if (send)
         {
+            text_label.text = string.Empty;
             for (int i = 0; i < textdata.Length; i++)
             {
                 // Set by SetTextButton, which has already filled in the full text and called its

@@ -232,7 +232,7 @@ public class CameraFade : Singleton<CameraFade>
             diff = Time.timeSinceLevelLoad - starttime;
             var alpha = Mathf.Lerp(min, max, diff / interval);
             fader.intensity = alpha;
-            loading_text.color.SetColor(alpha);
+            loading_text.color = loading_text.color.SetColor(alpha);
             yield return null;
         }
         if (action != null)

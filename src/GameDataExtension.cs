@@ -5,8 +5,8 @@ using System.IO;
 using System;
 
 /// <summary>
-/// Static loader for GameSetting and dialogue text; loads happen at most once per run because of
-/// IsLoad.
+/// Static loader for GameSetting and dialogue text; the download happens at most once per run
+/// because of IsLoad, and GameSetting is loaded while Data is null.
 /// </summary>
 public class GameDataExtension  {
 	private static XmlDocument param = new XmlDocument();
@@ -61,15 +61,14 @@ public class GameDataExtension  {
 	/// Loads the setting.
 	/// </summary>
 	public static void LoadSetting() {
-		if (IsLoad) {
+		if (IsLoad && Data != null) {
 			return;
 		}
 		// Loads from a different resource path than LoadXML ("GameSetting" vs
-		// "Settings/GameSetting").
+		// "Settings/GameSetting"), and leaves IsLoad to LoadXML's download.
 		if(Data == null) {
 			Data = Resources.Load<GameSetting>("GameSetting");
 			Debug.Log(Data != null ? "GameSetting------->読み込み成功" : "GameSetting------->読み込み失敗");
-			IsLoad = true;
 		}
 	}
 

@@ -246,7 +246,7 @@ public class GameManager02 : BaseGameManager
 			clockbuttons.ForEach((button) => {
 				button.enabled = false;
 			});
-			Session.SetBoolean("時計正解", false);
+			Session.SetBoolean("時計正解", true);
 			StartCoroutine(IClockOpen());
 		}
 		else

@@ -133,6 +133,7 @@ public class GameManager03 : BaseGameManager
 	public void OnSt3SliverKey()
 	{
 		sliverkey.SetActive(false);
+		Session.SetBoolean("銀の鍵ゲット", true);
 
 		GetItem.OnItemGet(new ItemInfo("item(silver_key)", "SilverKey"), true);
 		GetUpScreen.OnUpScreen("SilverKey", false);

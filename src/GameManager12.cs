@@ -213,7 +213,7 @@ public class GameManager12 : BaseGameManager
         // After the coin case closes while coins are in play, the coins are taken back.
         if (upname == "StudyRoomCoinCase" && Session.GetBoolean("コイン使用"))
         {
-            Session.SetBoolean("コイン使用", true);
+            Session.SetBoolean("コイン使用", false);
             ResetCoin();
         }
     }

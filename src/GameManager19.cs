@@ -422,13 +422,15 @@ public class GameManager19 : BaseGameManager
             if (sprite != null)
             {
                 // A tap on an occupied flower while no butterfly is held takes its butterfly back;
-                // the sprite name with zoom_ob replaced by item gives the item key.
+                // the sprite name with zoom_ob replaced by item gives the item key, and a black
+                // butterfly's number, which its shared image lacks, comes from its name.
                 if (item == "アイテム無し" && obj.gameObject.activeSelf)
                 {
                     obj.parent = zoomobj_parent;
                     obj.SetActive(false);
 
                     var actionitem = sprite.sprite.name.Replace("zoom_ob", "item");
+                    if (obj.name.StartsWith("黒")) actionitem += obj.name.Substring(1);
                     GetItem.OnItemGet(actionitem, itemups[sprite.name], false);
                 }
             }

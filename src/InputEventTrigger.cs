@@ -88,8 +88,8 @@ public class InputEventTrigger : MonoBehaviour
 				RaycastHit2D hit = Physics2D.Raycast(TapPoint, -Vector2.up, Mathf.Infinity);
 				GameObject other = hit.collider.gameObject;
 				int raylayers = 1 << other.layer;
-				// Exact equality means only a mask that holds a single layer can ever match.
-				if(raylayers == taplayers.value)
+				// Matches when the hit object's layer is one of the mask's layers.
+				if((raylayers & taplayers.value) != 0)
 				{
 					if(touch.phase == TouchPhase.Began)
 					{

@@ -42,16 +42,16 @@ public class LoadingAnimation : Singleton<LoadingAnimation>
     }
 
     /// <summary>
-    /// Fades only the first two entries over fadein seconds, based on time since level load. A
-    /// fadein of 0 divides by zero.
+    /// Fades only the first two entries over fadein seconds, timed by Time.time, which a scene load
+    /// does not restart. A fadein of 0 divides by zero.
     /// </summary>
     IEnumerator IAnimaStart(float fadein)
     {
-        float starttime = Time.timeSinceLevelLoad;
-        float diff = Time.timeSinceLevelLoad - starttime;
+        float starttime = Time.time;
+        float diff = Time.time - starttime;
         while (diff <= fadein)
         {
-            diff = Time.timeSinceLevelLoad - starttime;
+            diff = Time.time - starttime;
             objs[0].alpha = Mathf.Lerp(0, 1, diff / fadein);
             objs[1].alpha = Mathf.Lerp(0, 1, diff / fadein);
             yield return null;
@@ -74,11 +74,11 @@ public class LoadingAnimation : Singleton<LoadingAnimation>
     /// </summary>
     IEnumerator IAnimaStop(float fadeout)
     {
-        float starttime = Time.timeSinceLevelLoad;
-        float diff = Time.timeSinceLevelLoad - starttime;
+        float starttime = Time.time;
+        float diff = Time.time - starttime;
         while (diff <= fadeout)
         {
-            diff = Time.timeSinceLevelLoad - starttime;
+            diff = Time.time - starttime;
             objs[0].alpha = Mathf.Lerp(1, 0, diff / fadeout);
             objs[1].alpha = Mathf.Lerp(1, 0, diff / fadeout);
             yield return null;

@@ -29,18 +29,22 @@ public class ObjectLiner : MonoBehaviour
 	{
 		this_obj = this.transform;
 
-        // A zero or negative duration snaps straight to the target and disables, so Update never
-        // divides by it.
-        if(time <= 0f)
-        {
-            this_obj.position = this.target_obj.position;
-            this.enabled = false;
-            return;
-        }
-
         if (completed_event == null)
         {
             completed_event = this.GetComponent<AddEventDelegate>();
+        }
+
+        // A zero or negative duration snaps straight to the target, runs the completion event and
+        // disables, so Update never divides by it.
+        if(time <= 0f)
+        {
+            this_obj.position = this.target_obj.position;
+            if(this.completed_event != null)
+            {
+                this.completed_event.StartEvent();
+            }
+            this.enabled = false;
+            return;
         }
 
         this.starttime = Time.timeSinceLevelLoad;

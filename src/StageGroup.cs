@@ -152,11 +152,8 @@ public class StageGroup : Singleton<StageGroup>
     /// </summary>
     void InitLocation()
     {
-        int n = 0;
-
-        // GroupBy keeps first-seen order, so a location's indices are its running number among the
-        // groups. They match grouplist indices only when each location's stages are contiguous in
-        // grouplist. For locations A,A,B the result is A=[0,1], B=[2].
+        // GroupBy keeps first-seen order, and each location holds the grouplist indices of its
+        // stages. For locations A,B,A the result is A=[0,2], B=[1].
         var l = grouplist.GroupBy(g => g.Location).ToList();
 
         foreach (var tmps in l)
@@ -165,8 +162,7 @@ public class StageGroup : Singleton<StageGroup>
 
             foreach (var tmp in tmps)
             {
-                tmpi.Add(n);
-                n++;
+                tmpi.Add(grouplist.IndexOf(tmp));
             }
 
             if (!locationlist.ContainsKey(tmps.Key))

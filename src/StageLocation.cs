@@ -3,8 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// This duplicates StageGroup's bookkeeping, but it is not a singleton, and nothing in this class
-/// calls InitLocation.
+/// This duplicates StageGroup's bookkeeping, but it is not a singleton.
 /// </summary>
 public class StageLocation : MonoBehaviour
 {
@@ -40,6 +39,7 @@ public class StageLocation : MonoBehaviour
                 }
             }
         }
+        InitLocation();
     }
 
     void AddList(Transform obj)
@@ -61,8 +61,6 @@ public class StageLocation : MonoBehaviour
     /// </summary>
     void InitLocation()
     {
-        int n = 0;
-
         var l = grouplist.GroupBy(g => g.Location).ToList();
 
         foreach (var tmps in l)
@@ -71,8 +69,7 @@ public class StageLocation : MonoBehaviour
 
             foreach (var tmp in tmps)
             {
-                tmpi.Add(n);
-                n++;
+                tmpi.Add(grouplist.IndexOf(tmp));
             }
 
             if (!locationlist.ContainsKey(tmps.Key))

@@ -237,10 +237,8 @@ public class TextWindow : Singleton<TextWindow>
 
             var linetext = linedata.text;
 
-            WindowChange(linedata);
-
-            // A close during the previous line's wait is noticed only here, after the window for
-            // the next line has been switched in.
+            // A close during the previous line's wait is noticed here, before the window for the
+            // next line is switched in.
             if (isclose)
             {
                 TextLabel = string.Empty;
@@ -251,6 +249,8 @@ public class TextWindow : Singleton<TextWindow>
 
                 break;
             }
+
+            WindowChange(linedata);
 
             //linedataに開始アクションがある場合、実行する.
             if (linedata.LinestartAction != null)

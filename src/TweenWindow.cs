@@ -50,17 +50,18 @@ public class TweenWindow : MonoBehaviour
 		// measured from the initial state.
 		this.IsClose = !this.IsClose;
 
-		// Both sounds are stopped first so fast toggles do not overlap them.
+		// Both sounds are stopped first so fast toggles do not overlap them; the one played
+		// follows the side being moved toward.
 		AudioController.Stop("窓開ける");
 		AudioController.Stop("窓しめる");
 		if(this.state == State.Close)
 		{
-			AudioController.Play("窓しめる");
+			AudioController.Play(this.IsClose ? "窓しめる" : "窓開ける");
 			tweenpos.Play(!this.IsClose);
 		}
 		else if(this.state == State.Open)
 		{
-			AudioController.Play("窓開ける");
+			AudioController.Play(this.IsClose ? "窓しめる" : "窓開ける");
 			tweenpos.Play(this.IsClose);
 		}
 	}

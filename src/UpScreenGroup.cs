@@ -523,7 +523,7 @@ public class UpScreenGroup : Singleton<UpScreenGroup>
             upobj[i].SetActive(upobj[i].name == up_name);
         }
 
-        if (upobj_name != "UpEscapeIcon")
+        if (up_name != "UpEscapeIcon")
         {
             CommonWebView.Hide();
         }

@@ -102,7 +102,7 @@ namespace GameExtention
 
         /// <summary>
         /// Moves owl pointid one step back and forth along its points, turning around at the ends.
-        /// With five entries in point_count it runs 0,1,2,3,4,3,2,1,0,1...
+        /// With five points in its group it runs 0,1,2,3,4,3,2,1,0,1...
         /// </summary>
         public int NextPoint(int pointid)
         {
@@ -113,9 +113,9 @@ namespace GameExtention
             if (!this.reverses[pointid])
             {
                 n++;
-                // The upper end comes from point_count.Count, which is 5, so each point group
-                // needs at least five entries that do not contain "位置".
-                if (n >= point_count.Count - 1)
+                // The upper end is the last point of this owl's group, which is shorter than five
+                // when it held a "位置" child.
+                if (n >= this.smallpoints[pointid].Count - 1)
                 {
                     this.reverses[pointid] = true;
                 }

@@ -16,12 +16,11 @@ namespace GameExtention
         }
 
         /// <summary>
-        /// Rotates the record by -value degrees each call. The angle only falls, so the &lt; 360
-        /// reset check never triggers and z_rote keeps growing more negative.
+        /// Rotates the record by -value degrees each call, going back to 0 once past a full turn.
         /// </summary>
         public void Rotation(float value)
         {
-            this.z_rote = (this.z_rote < 360) ? this.z_rote -= value : z_rote = 0;
+            this.z_rote = (this.z_rote > -360) ? this.z_rote -= value : z_rote = 0;
             this.record.localRotation = Quaternion.Euler(0, 0, this.z_rote);
         }
     }

@@ -84,8 +84,8 @@ namespace GameExtention
                 curAccX = -1;
 
             // Only a change of peak state counts, so holding past the threshold for several frames
-            // counts once.
-            if (curAccX == lastPeak)
+            // counts once; quiet frames go on to the timer below.
+            if (curAccX == lastPeak && curAccX != 0)
                 return false;
 
             lastPeak = curAccX;

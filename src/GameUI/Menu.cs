@@ -94,7 +94,6 @@ namespace GameUI
 		//ヒントとじる
 		public void OnHintClose()
 		{
-			AudioController.Play("enter");
 			HintClose();
 		}
 

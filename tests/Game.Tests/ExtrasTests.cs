@@ -87,7 +87,7 @@ public class ExtrasTests : StageTest
         Assert.True(Engine.Click(FindObject("ToTitle")));
         RunUntil(() => Engine.SceneName == "Title", what: "the title");
         Assert.True(FindObject("LoadingIcon").activeSelf);
-        RunUntil(() => !FindObject("FadeCover").activeSelf && !FindObject("LoadingIcon").activeSelf, what: "the title to brighten");
+        RunUntil(() => !FindObject("FadeCover").activeSelf && !FindObject("LoadingIcon").activeSelf, 1f, "the title to brighten");
     }
 
     [Fact]
@@ -245,6 +245,8 @@ public class ExtrasTests : StageTest
         var view = Find<WebViewObject>("CommonWebView");
         Assert.True(view.Visible);
         Assert.Equal(new[] { ServerExamination.BaseURL + "webview/escapeicon/escapeicon.php?os=android" }, view.LoadedUrls);
+        UpScreenGroup.Instance.SelectUpScreenClose("EscapeIcon");
+        Assert.True(view.Visible);
         OpenMenu();
         Assert.False(view.Visible);
         Press("MenuClose");

@@ -431,6 +431,7 @@ public static class House
         Label("ContactLabel", top).gameObject.SetActive(false);
         Engine.Set(toolbar, "top.closes", new List<GameObject> { Obj("ContactClose", top, false), Obj("ItemClose", top, false) });
         var buttons = Obj<TweenPosition>("Buttons", top);
+        buttons.gameObject.AddComponent<BoxCollider2D>();
         var hides = new[] { "Item", "Contact", "Menu" }.Select(n =>
         {
             return SelfButton(n, buttons.gameObject, toolbar, "OnTopButton").AddComponent<TweenAlpha>();

@@ -160,6 +160,18 @@ public class PlayTests : StageTest
         Assert.False(FindObject("ItemArrows").activeSelf);
         RunUntil(() => !Box(0).gameObject.activeSelf, what: "the boxes to fade out");
         Assert.False(Box(0).GetComponent<Collider2D>().enabled);
+
+        // Closed, the bar's buttons take taps again; closed by the menu's own button, it leaves no
+        // menu to open when the tray opens next.
+        RunUntil(() => FindObject("Buttons").GetComponent<Collider2D>().enabled, what: "the bar's buttons");
+        OpenMenu();
+        Press("Menu");
+        Press("MenuClose");
+        RunUntil(() => !FindObject("MenuBody").activeSelf, what: "the menu to close");
+        Engine.Run(1);
+        Press("Item");
+        RunUntil(() => FindObject("ItemArrows").activeSelf, what: "the tray's arrows");
+        Assert.False(FindObject("MenuBody").activeSelf);
     }
 
     [Fact]
@@ -193,6 +205,13 @@ public class PlayTests : StageTest
         Manager.OnGuestRoomHat();
         Assert.Equal(new[] { "古びた帽子が掛かっている。" }, ReadAll());
         Engine.Step(10);
+        Assert.False(Text.IsActive);
+
+        // Closed while a line waits for its tap, the window stays closed.
+        Text.StartCoroutine(Text.TextSend(lines, 0.02f));
+        Engine.Step(10);
+        Text.TextWindowClose(false);
+        Engine.Step(3);
         Assert.False(Text.IsActive);
     }
 }

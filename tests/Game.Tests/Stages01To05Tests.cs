@@ -87,6 +87,7 @@ public class Stages01To05Tests : StageTest
         for (int i = 0; i < 6; i++) Do("OnUpClockMinute");
         Do("OnUpClockSecond");
         RunUntil(() => Up("アップ時計ギア開いた").activeSelf, what: "the clock to open");
+        Assert.True(Session.GetBoolean("時計正解"));
         Assert.Equal("UpGuestRoomWallClock", UpScreenGroup.Instance.NowUpScreenName);
 
         Do("OnUpSpring");

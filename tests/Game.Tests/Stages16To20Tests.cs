@@ -131,6 +131,13 @@ public class Stages16To20Tests : StageTest
         Assert.True(Stage("屋上庭園の咲いた花(オブジェ)").activeSelf);
         RunUntil(() => !StageGroup.Instance.IsObjColl, what: "the flowers to bloom");
 
+        // A black butterfly taken back from its flower, its image shared with the other, is itself again.
+        Find<SpriteRenderer>("黒1").sprite = new Sprite { name = "zoom_ob(butterfly_bk)" };
+        Select("item(butterfly_bk)1");
+        Do("St19_OnFlower01");
+        Do("St19_OnFlower01");
+        Assert.True(Has("item(butterfly_bk)1"));
+
         string[] wrong = { "butterfly_wh", "butterfly_ye", "butterfly_gr", "butterfly_bk)1", "butterfly_or", "butterfly_pu" };
         string[] right = { "butterfly_or", "butterfly_ye", "butterfly_gr", "butterfly_bk)1", "butterfly_wh", "butterfly_pu" };
         foreach (var order in new[] { wrong, right })

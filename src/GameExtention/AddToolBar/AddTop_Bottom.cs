@@ -324,6 +324,19 @@ namespace GameExtention.AddToolBar
             // both Item and Contact are pending, Contact wins because it is checked second.
             int close = -1;
 
+            // OnButton and MenuCloseFinished disabled the move objects' colliders. They are
+            // re-enabled after either play, only after this delay so a tap can't land while the
+            // buttons are still settling.
+            CoroutineCommon.CallWaitForSeconds(
+                0.33333334f, () =>
+                {
+                    moveobjcoll2ds.ForEach(
+                        coll2d =>
+                        {
+                            coll2d.enabled = true;
+                        }); 
+                }); 
+
             if (isreverse.HasFlag(ReverseFlag.MoveObj) == true)
             {
                 isreverse &= ~ReverseFlag.MoveObj;
@@ -371,18 +384,6 @@ namespace GameExtention.AddToolBar
 
             if (close != -1)
                 closes[close].SetActive(true);
-
-            // OnButton disabled the move objects' colliders. They are re-enabled only after this
-            // delay so a tap can't land while the buttons are still settling.
-            CoroutineCommon.CallWaitForSeconds(
-                0.33333334f, () =>
-                {
-                    moveobjcoll2ds.ForEach(
-                        coll2d =>
-                        {
-                            coll2d.enabled = true;
-                        }); 
-                }); 
 
             // This must stay last so the reverse play's finish hits the early return above.
             isreverse |= ReverseFlag.MoveObj;
@@ -565,9 +566,9 @@ namespace GameExtention.AddToolBar
                 if (isbutton == true)
                 {
                     AudioController.Play("enter");
+                    isreverse |= ReverseFlag.Menu;
                 }
 
-                isreverse |= ReverseFlag.Menu;
                 // Menu moves the buttons to tween_target[1]. Every other button uses
                 // tween_target[0].
                 target = 1;
