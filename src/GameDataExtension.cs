@@ -61,9 +61,6 @@ public class GameDataExtension  {
 	/// Loads the setting.
 	/// </summary>
 	public static void LoadSetting() {
-		if (IsLoad && Data != null) {
-			return;
-		}
 		// Loads from a different resource path than LoadXML ("GameSetting" vs
 		// "Settings/GameSetting"), and leaves IsLoad to LoadXML's download.
 		if(Data == null) {

@@ -54,14 +54,13 @@ public class TweenWindow : MonoBehaviour
 		// follows the side being moved toward.
 		AudioController.Stop("窓開ける");
 		AudioController.Stop("窓しめる");
+		AudioController.Play(this.IsClose ? "窓しめる" : "窓開ける");
 		if(this.state == State.Close)
 		{
-			AudioController.Play(this.IsClose ? "窓しめる" : "窓開ける");
 			tweenpos.Play(!this.IsClose);
 		}
 		else if(this.state == State.Open)
 		{
-			AudioController.Play(this.IsClose ? "窓しめる" : "窓開ける");
 			tweenpos.Play(this.IsClose);
 		}
 	}
