@@ -102,7 +102,7 @@ namespace GameUI
             sceneid = SceneManager.NowSceneID + 1;
             talktype = TalkType.Hint;
             hintid = 1;
-            questiontag = PublicMethod.StringBuild(new object[] { "質問-", sceneid.ToString("d2") });
+            questiontag = PublicMethod.StringBuild("質問-", sceneid.ToString("d2"));
             // The one-time question is remembered across sessions in PlayerPrefs under the
             // per-scene tag.
             isquestion = PlayerPrefs.GetInt(questiontag, 0) == 1;
@@ -186,7 +186,7 @@ namespace GameUI
             yield return null;
             yield return new WaitWhile(() => textwindow.IsSendButtonActive);
 
-            string texttag = PublicMethod.StringBuild(new object[] { "ミッション-", sceneid.ToString("d2") });
+            string texttag = PublicMethod.StringBuild("ミッション-", sceneid.ToString("d2"));
             yield return StartCoroutine(GetCommonTextSend(texttag, is_closebutton: false));
             textwindow.IsSendButtonActive = true;
 
@@ -206,7 +206,7 @@ namespace GameUI
         {
             if (talktype == TalkType.Hint)
             {
-                string talktag = PublicMethod.StringBuild(new object[] { "会話-", sceneid.ToString("d2"), "-", hintid.ToString("d2") });
+                string talktag = PublicMethod.StringBuild("会話-", sceneid.ToString("d2"), "-", hintid.ToString("d2"));
                 // Hint ids cycle 1, 2, 1, 2.
                 hintid = hintid < 2 ? hintid + 1 : 1;
                 // Once the question has been asked, talk stays on hints. Otherwise the next talk
@@ -265,13 +265,13 @@ namespace GameUI
             // Waits until an answer handler clears IsSelect through OnAnswer.
             yield return new WaitWhile(() => IsSelect);
 
-            string replytag = PublicMethod.StringBuild(new object[] { "パターン", answerobj.type });
+            string replytag = PublicMethod.StringBuild("パターン", answerobj.type);
 
             // Patterns A and B have one reply whatever the answer. Other patterns append the
             // AnswerType number, for example "パターンC-2" for No.
             if (answerobj.type != "A" && answerobj.type != "B")
             {
-                replytag = PublicMethod.StringBuild(new object[] { replytag, "-", (int)answertype });
+                replytag = PublicMethod.StringBuild(replytag, "-", (int)answertype);
             }
 
             yield return null;
@@ -306,7 +306,7 @@ namespace GameUI
 
             yield return new WaitWhile(() => textwindow.IsSendButtonActive);
 
-            string texttag = PublicMethod.StringBuild(new object[] { "答え-", sceneid.ToString("d2") });
+            string texttag = PublicMethod.StringBuild("答え-", sceneid.ToString("d2"));
             yield return StartCoroutine(GetCommonTextSend(texttag, is_closebutton: false));
             textwindow.IsSendButtonActive = true;
 
