@@ -38,7 +38,7 @@ public class CameraObj : MonoBehaviour
             var texture = ScreenShot.LoadScreenShot(size);
             // Scales the width by the same ratio as the longer screen side. For example, a
             // 1920x1080 screen gives 480/1920*1920 = 480.
-            int sizeX = (int)((float)size / (float)Mathf.Max(Screen.width, Screen.height) * (float)Screen.width);
+            int sizeX = (int)((float)size / Mathf.Max(Screen.width, Screen.height) * Screen.width);
             // The rectangle is cut 100 pixels shorter than size.
             var sprite = Sprite.Create(texture, new Rect(0, 0, sizeX, size - 100), Vector2.zero, 100);
             sprite.texture.filterMode = FilterMode.Point;

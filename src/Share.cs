@@ -94,10 +94,10 @@ public class Share : MonoBehaviour
 				Singleton<AdManager>.Instance.BannerHide();
 			}
 
-			Texture2D texture = (Texture2D)ScreenShot.LoadScreenShot(480);
+			Texture2D texture = ScreenShot.LoadScreenShot(480);
 			// Width keeps the screen aspect against the longest side, e.g. 1080x1920 with Size 580
 			// gives 580/1920*1080 = 326.
-			int width = (int)((float)screenshot.Size / (float)Mathf.Max(Screen.width, Screen.height) * Screen.width);
+			int width = (int)((float)screenshot.Size / Mathf.Max(Screen.width, Screen.height) * Screen.width);
 			// The rect height is always Size, so the texture must be at least Size pixels high and
 			// width pixels wide.
 			Sprite sp = Sprite.Create(texture,new Rect(0, 0, width, screenshot.Size), Vector2.zero, 100);
