@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules of the game's own helper classes that the jobs rest on.</summary>
+/// <summary>The rules of the game's own helper classes that play rests on.</summary>
 public class OwnClassTests : GameTest
 {
     [Fact]
