@@ -186,7 +186,7 @@ public class ExtrasTests : StageTest
         Assert.True(Logged("<url> malformed"));
         Assert.False(FindObject("AndroidShare").activeSelf);
         info.OnShare();
-        Assert.Equal((640, 1136), (Find<UITexture>("SharePreview").width, Find<UITexture>("SharePreview").height));
+        Assert.Equal((Screen.width, Screen.height), (Find<UITexture>("SharePreview").width, Find<UITexture>("SharePreview").height));
         Find<UITexture>("SharePreview").mainTexture = null;
         info.OnScreenShotShare();
         RunUntil(() => Find<UITexture>("SharePreview").mainTexture != null, what: "the share preview");
